@@ -49,14 +49,16 @@ namespace AccessToSDF
                 return;
             }
 
+            // "call" keeps cmd from stripping the quotes around the program's path.
             if(chkAccess2007.Checked)
-                sCommandLine = "/k " + sPath + @"\DataPortCmd.exe /v /le=a2007 /ld=" + '"' + txtAccessFile.Text + '"' + " /sF=" + '"' + txtSDFFile.Text + '"' + " /ae ";
+                sCommandLine = "/k call " + '"' + sPath + @"\DataPortCmd.exe" + '"' + " /v /le=a2007 /ld=" + '"' + txtAccessFile.Text + '"' + " /sF=" + '"' + txtSDFFile.Text + '"' + " /ae ";
             else
-                sCommandLine = "/k " + sPath + @"\DataPortCmd.exe /v /le=a /ld=" + '"' + txtAccessFile.Text + '"' + " /sF=" + '"' + txtSDFFile.Text + '"' + " /ae ";
+                sCommandLine = "/k call " + '"' + sPath + @"\DataPortCmd.exe" + '"' + " /v /le=a /ld=" + '"' + txtAccessFile.Text + '"' + " /sF=" + '"' + txtSDFFile.Text + '"' + " /ae ";
 
 
             myProc.StartInfo.Arguments = sCommandLine;
             myProc.Start();
+            myProc.Dispose();
         }
 
         private void btnSelectAccessFile_Click(object sender, EventArgs e)
@@ -83,7 +85,7 @@ namespace AccessToSDF
         {
             string sLine=null;
 
-            sLine = sPath + @"\DataPortCmd.exe /v ";
+            sLine = '"' + sPath + @"\DataPortCmd.exe" + '"' + " /v ";
 
             if (bAccessType)
                 sLine = sLine + "/le=a2007 " ;
@@ -91,7 +93,7 @@ namespace AccessToSDF
                 sLine = sLine + "/le=a ";
 
             sLine = sLine + "/ld=" + '"' + txtAccessFile.Text + '"' + " ";
-            sLine = sLine + "/sF=" + txtSDFFile.Text + " /ae";
+            sLine = sLine + "/sF=" + '"' + txtSDFFile.Text + '"' + " /ae";
 
             return sLine;
         }
@@ -99,9 +101,9 @@ namespace AccessToSDF
         private void chkAccess2007_CheckedChanged(object sender, EventArgs e)
         {
             if (this.chkAccess2007.Checked)
-                txtCommandLine.Text = sPath + @"\DataPortCmd.exe /v /le=a2007 /ld=" + '"' + this.txtAccessFile.Text + '"' + " /sF=" + this.txtSDFFile.Text + " /ae";
+                txtCommandLine.Text = '"' + sPath + @"\DataPortCmd.exe" + '"' + " /v /le=a2007 /ld=" + '"' + this.txtAccessFile.Text + '"' + " /sF=" + '"' + this.txtSDFFile.Text + '"' + " /ae";
             else
-                txtCommandLine.Text = sPath + @"\DataPortCmd.exe /v /le=a /ld=" + '"' + this.txtAccessFile.Text + '"' + " /sF=" + this.txtSDFFile.Text + " /ae";
+                txtCommandLine.Text = '"' + sPath + @"\DataPortCmd.exe" + '"' + " /v /le=a /ld=" + '"' + this.txtAccessFile.Text + '"' + " /sF=" + '"' + this.txtSDFFile.Text + '"' + " /ae";
         }
 
         private void btnSelectSDFFile_Click(object sender, EventArgs e)

@@ -104,7 +104,7 @@ public class frmMainTests
             Assert.Equal(@"C:\AccessToSDF\PDB_DB.accdb", ctl(f, "txtAccessFile").Text);
             Assert.Equal(@"c:\PDB_DB.sdf", ctl(f, "txtSDFFile").Text);
             Assert.True(((CheckBox)ctl(f, "chkAccess2007")).Checked);
-            Assert.Equal(sPath + @"\DataPortCmd.exe /v /le=a2007 /ld=""C:\AccessToSDF\PDB_DB.accdb"" /sF=c:\PDB_DB.sdf /ae", ctl(f, "txtCommandLine").Text);
+            Assert.Equal(@"""" + sPath + @"\DataPortCmd.exe"" /v /le=a2007 /ld=""C:\AccessToSDF\PDB_DB.accdb"" /sF=""c:\PDB_DB.sdf"" /ae", ctl(f, "txtCommandLine").Text);
             Assert.NotNull(hshSaved()["FirstRun"]);
             f.Close();
         }));
@@ -251,6 +251,19 @@ public class frmMainTests
         {
             ctl(f, "txtAccessFile").Text = Path.Combine(sDir, "db.accdb");
             ctl(f, "txtSDFFile").Text = sSDFFile;
+            ((Button)ctl(f, "btnExport")).PerformClick();
+            f.Close();
+        }));
+        for (int i = 0; i < 100 && !File.Exists(sSDFFile); i++)
+            System.Threading.Thread.Sleep(100);
+        Assert.Equal("ACCESS DATA", File.ReadAllText(sSDFFile));
+
+        // Installed in a folder whose path holds spaces; the file names are the saved ones.
+        string sInstallPath = Directory.CreateDirectory(Path.Combine(sDir, "Program Files")).FullName;
+        File.Delete(sSDFFile);
+        Run(("MessageBoxForm", f => f.Close()), ("frmMain", f =>
+        {
+            typeof(frmMain).GetField("sPath", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(f, sInstallPath);
             ((Button)ctl(f, "btnExport")).PerformClick();
             f.Close();
         }));
