@@ -77,17 +77,17 @@ namespace AccessToSDF
             {
                 sFileName = OpenFile1.FileName;
                 this.txtAccessFile.Text = sFileName;
-                txtCommandLine.Text = sCommandLine(chkAccess2007.Checked);
+                txtCommandLine.Text = GetCommandLine(chkAccess2007.Checked);
             }
         }
 
-        private string sCommandLine(bool bAccessType)
+        private string GetCommandLine(bool bAccess2007)
         {
             string sLine=null;
 
             sLine = '"' + sPath + @"\DataPortCmd.exe" + '"' + " /v ";
 
-            if (bAccessType)
+            if (bAccess2007)
                 sLine = sLine + "/le=a2007 " ;
             else
                 sLine = sLine + "/le=a ";
@@ -146,7 +146,7 @@ namespace AccessToSDF
             txtAccessFile.Text = hshCFGItems["Access File"].ToString();
             txtSDFFile.Text = hshCFGItems["SDF File"].ToString();
             chkAccess2007.Checked = Convert.ToBoolean(hshCFGItems["Access2007"]);
-            txtCommandLine.Text = sCommandLine(chkAccess2007.Checked);
+            txtCommandLine.Text = GetCommandLine(chkAccess2007.Checked);
 
             if (hshCFGItems["FirstRun"] == null)
             {

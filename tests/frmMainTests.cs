@@ -61,12 +61,12 @@ public class frmMainTests
         Assert.Equal(steps.Length, iStep);
     }
 
-    private static string sMessage(Form frmBox)
+    private static string GetMessage(Form frmBox)
     {
         return (string)frmBox.GetType().GetField("msgbox_text", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(frmBox);
     }
 
-    private static Control ctl(Form frm, string sName)
+    private static Control GetControl(Form frm, string sName)
     {
         return frm.Controls[sName];
     }
@@ -89,7 +89,7 @@ public class frmMainTests
         frmBRANOVELMain.CFGFile_IO(sCFGFileName, hshItems, "write");
     }
 
-    private Hashtable hshSaved()
+    private Hashtable GetSavedItems()
     {
         Hashtable hshItems = new Hashtable();
         frmBRANOVELMain.CFGFile_IO(sCFGFileName, hshItems, "read");
@@ -101,11 +101,11 @@ public class frmMainTests
     {
         Run(("frmMain", f =>
         {
-            Assert.Equal(@"C:\AccessToSDF\PDB_DB.accdb", ctl(f, "txtAccessFile").Text);
-            Assert.Equal(@"c:\PDB_DB.sdf", ctl(f, "txtSDFFile").Text);
-            Assert.True(((CheckBox)ctl(f, "chkAccess2007")).Checked);
-            Assert.Equal(@"""" + sPath + @"\DataPortCmd.exe"" /v /le=a2007 /ld=""C:\AccessToSDF\PDB_DB.accdb"" /sF=""c:\PDB_DB.sdf"" /ae", ctl(f, "txtCommandLine").Text);
-            Assert.NotNull(hshSaved()["FirstRun"]);
+            Assert.Equal(@"C:\AccessToSDF\PDB_DB.accdb", GetControl(f, "txtAccessFile").Text);
+            Assert.Equal(@"c:\PDB_DB.sdf", GetControl(f, "txtSDFFile").Text);
+            Assert.True(((CheckBox)GetControl(f, "chkAccess2007")).Checked);
+            Assert.Equal(@"""" + sPath + @"\DataPortCmd.exe"" /v /le=a2007 /ld=""C:\AccessToSDF\PDB_DB.accdb"" /sF=""c:\PDB_DB.sdf"" /ae", GetControl(f, "txtCommandLine").Text);
+            Assert.NotNull(GetSavedItems()["FirstRun"]);
             f.Close();
         }));
     }
@@ -116,9 +116,9 @@ public class frmMainTests
         WriteConfig(DateTime.Now.ToString(), "");
         Run(("MessageBoxForm", f => f.Close()), ("frmMain", f =>
         {
-            Assert.Equal(Path.Combine(sDir, "a", "old.accdb"), ctl(f, "txtAccessFile").Text);
-            Assert.Equal(Path.Combine(sDir, "old.sdf"), ctl(f, "txtSDFFile").Text);
-            Assert.False(((CheckBox)ctl(f, "chkAccess2007")).Checked);
+            Assert.Equal(Path.Combine(sDir, "a", "old.accdb"), GetControl(f, "txtAccessFile").Text);
+            Assert.Equal(Path.Combine(sDir, "old.sdf"), GetControl(f, "txtSDFFile").Text);
+            Assert.False(((CheckBox)GetControl(f, "chkAccess2007")).Checked);
             Assert.Equal(40, f.Left);
             Assert.Equal(50, f.Top);
             f.Close();
@@ -131,7 +131,7 @@ public class frmMainTests
         WriteConfig(DateTime.Now.AddDays(-10).ToString(), "");
         Run(("MessageBoxForm", f =>
         {
-            Assert.Equal("20 days remained.", sMessage(f));
+            Assert.Equal("20 days remained.", GetMessage(f));
             f.Close();
         }), ("frmMain", f =>
         {
@@ -142,7 +142,7 @@ public class frmMainTests
         WriteConfig(DateTime.Now.AddDays(-31).ToString(), "");
         Run(("MessageBoxForm", f =>
         {
-            Assert.StartsWith("Evaluation period has expired.", sMessage(f));
+            Assert.StartsWith("Evaluation period has expired.", GetMessage(f));
             f.Close();
         }), ("frmInputBox", f => f.Close()));
 
@@ -157,15 +157,15 @@ public class frmMainTests
     [Fact]
     public void RegisterTakesNoEmptyCancelledOrWrongCode()
     {
-        Run(("frmMain", f => Click(f, "helpToolStripMenuItem", "registerToolStripMenuItem")), ("frmInputBox", f => ((Button)ctl(f, "btnOK")).PerformClick()),
-            ("frmMain", f => Click(f, "helpToolStripMenuItem", "registerToolStripMenuItem")), ("frmInputBox", f => ((Button)ctl(f, "btnCancel")).PerformClick()),
+        Run(("frmMain", f => Click(f, "helpToolStripMenuItem", "registerToolStripMenuItem")), ("frmInputBox", f => ((Button)GetControl(f, "btnOK")).PerformClick()),
+            ("frmMain", f => Click(f, "helpToolStripMenuItem", "registerToolStripMenuItem")), ("frmInputBox", f => ((Button)GetControl(f, "btnCancel")).PerformClick()),
             ("frmMain", f => Click(f, "helpToolStripMenuItem", "registerToolStripMenuItem")), ("frmInputBox", f =>
             {
-                Assert.Equal("Please enter registration code?", ctl(f, "lblPrompt").Text);
-                ctl(f, "txtInput").Text = "WRONG-CODE";
-                ((Button)ctl(f, "btnOK")).PerformClick();
+                Assert.Equal("Please enter registration code?", GetControl(f, "lblPrompt").Text);
+                GetControl(f, "txtInput").Text = "WRONG-CODE";
+                ((Button)GetControl(f, "btnOK")).PerformClick();
             }), ("frmMain", f => f.Close()));
-        Assert.Equal("", hshSaved()["RegDate"]);
+        Assert.Equal("", GetSavedItems()["RegDate"]);
     }
 
     [Fact]
@@ -174,14 +174,14 @@ public class frmMainTests
         WriteConfig(DateTime.Now.ToString(), "");
         Directory.CreateDirectory(Path.Combine(sDir, "a"));
         File.WriteAllText(Path.Combine(sDir, "a", "new.accdb"), "");
-        Run(("MessageBoxForm", f => f.Close()), ("frmMain", f => ((Button)ctl(f, "btnSelectAccessFile")).PerformClick()), ("DialogForm", f =>
+        Run(("MessageBoxForm", f => f.Close()), ("frmMain", f => ((Button)GetControl(f, "btnSelectAccessFile")).PerformClick()), ("DialogForm", f =>
         {
             f.ActiveControl.Text = "new.accdb";
             ((Button)f.AcceptButton).PerformClick();
         }), ("frmMain", f =>
         {
-            Assert.Equal(Path.Combine(sDir, "a", "new.accdb"), ctl(f, "txtAccessFile").Text);
-            Assert.Contains("/ld=\"" + Path.Combine(sDir, "a", "new.accdb") + "\"", ctl(f, "txtCommandLine").Text);
+            Assert.Equal(Path.Combine(sDir, "a", "new.accdb"), GetControl(f, "txtAccessFile").Text);
+            Assert.Contains("/ld=\"" + Path.Combine(sDir, "a", "new.accdb") + "\"", GetControl(f, "txtCommandLine").Text);
             f.Close();
         }));
     }
@@ -189,13 +189,13 @@ public class frmMainTests
     [Fact]
     public void SelectSDFFileFillsSDFBox()
     {
-        Run(("frmMain", f => ((Button)ctl(f, "btnSelectSDFFile")).PerformClick()), ("DialogForm", f =>
+        Run(("frmMain", f => ((Button)GetControl(f, "btnSelectSDFFile")).PerformClick()), ("DialogForm", f =>
         {
             f.ActiveControl.Text = Path.Combine(sDir, "new.sdf");
             ((Button)f.AcceptButton).PerformClick();
         }), ("frmMain", f =>
         {
-            Assert.Equal(Path.Combine(sDir, "new.sdf"), ctl(f, "txtSDFFile").Text);
+            Assert.Equal(Path.Combine(sDir, "new.sdf"), GetControl(f, "txtSDFFile").Text);
             f.Close();
         }));
     }
@@ -205,10 +205,10 @@ public class frmMainTests
     {
         Run(("frmMain", f =>
         {
-            ((CheckBox)ctl(f, "chkAccess2007")).Checked = false;
-            Assert.Contains(" /le=a /ld=", ctl(f, "txtCommandLine").Text);
-            ((CheckBox)ctl(f, "chkAccess2007")).Checked = true;
-            Assert.Contains(" /le=a2007 /ld=", ctl(f, "txtCommandLine").Text);
+            ((CheckBox)GetControl(f, "chkAccess2007")).Checked = false;
+            Assert.Contains(" /le=a /ld=", GetControl(f, "txtCommandLine").Text);
+            ((CheckBox)GetControl(f, "chkAccess2007")).Checked = true;
+            Assert.Contains(" /le=a2007 /ld=", GetControl(f, "txtCommandLine").Text);
             f.Close();
         }));
     }
@@ -220,16 +220,16 @@ public class frmMainTests
         {
             f.Left = 70;
             f.Top = 80;
-            ctl(f, "txtAccessFile").Text = "x.accdb";
-            ctl(f, "txtSDFFile").Text = "x.sdf";
-            ((CheckBox)ctl(f, "chkAccess2007")).Checked = false;
+            GetControl(f, "txtAccessFile").Text = "x.accdb";
+            GetControl(f, "txtSDFFile").Text = "x.sdf";
+            ((CheckBox)GetControl(f, "chkAccess2007")).Checked = false;
         };
         Run(("frmMain", f =>
         {
             setItems(f);
             Click(f, "fileToolStripMenuItem", "exitToolStripMenuItem");
         }));
-        Hashtable hshItems = hshSaved();
+        Hashtable hshItems = GetSavedItems();
         Assert.Equal(new object[] { "70", "80", "x.accdb", "x.sdf", "False" },
             new[] { hshItems["Left"], hshItems["Top"], hshItems["Access File"], hshItems["SDF File"], hshItems["Access2007"] });
 
@@ -239,7 +239,7 @@ public class frmMainTests
             setItems(f);
             f.Close();
         }));
-        Assert.Equal("x.sdf", hshSaved()["SDF File"]);
+        Assert.Equal("x.sdf", GetSavedItems()["SDF File"]);
     }
 
     [Fact]
@@ -249,9 +249,9 @@ public class frmMainTests
         File.WriteAllText(Path.Combine(sDir, "db.accdb"), "ACCESS DATA");
         Run(("frmMain", f =>
         {
-            ctl(f, "txtAccessFile").Text = Path.Combine(sDir, "db.accdb");
-            ctl(f, "txtSDFFile").Text = sSDFFile;
-            ((Button)ctl(f, "btnExport")).PerformClick();
+            GetControl(f, "txtAccessFile").Text = Path.Combine(sDir, "db.accdb");
+            GetControl(f, "txtSDFFile").Text = sSDFFile;
+            ((Button)GetControl(f, "btnExport")).PerformClick();
             f.Close();
         }));
         for (int i = 0; i < 100 && !File.Exists(sSDFFile); i++)
@@ -264,7 +264,7 @@ public class frmMainTests
         Run(("MessageBoxForm", f => f.Close()), ("frmMain", f =>
         {
             typeof(frmMain).GetField("sPath", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(f, sInstallPath);
-            ((Button)ctl(f, "btnExport")).PerformClick();
+            ((Button)GetControl(f, "btnExport")).PerformClick();
             f.Close();
         }));
         for (int i = 0; i < 100 && !File.Exists(sSDFFile); i++)
