@@ -64,19 +64,15 @@ namespace AccessToSDF
         private void btnSelectAccessFile_Click(object sender, EventArgs e)
         {
             OpenFileDialog OpenFile1 = new OpenFileDialog();
-            string sInitialDirectory;
-            string sFileName;
 
-            sInitialDirectory = Path.GetDirectoryName(hshCFGItems["Access File"].ToString());
             OpenFile1.Filter = "Access files (*.mdb)|*.mdb|Access 2007 files (*.accdb)|*.accdb|All files (*.*)|*.*";
-            OpenFile1.InitialDirectory = sInitialDirectory;
+            OpenFile1.InitialDirectory = Path.GetDirectoryName(hshCFGItems["Access File"].ToString());
             OpenFile1.FilterIndex = 2;
             OpenFile1.Title = "Select Access File";
 
             if (OpenFile1.ShowDialog() == DialogResult.OK)
             {
-                sFileName = OpenFile1.FileName;
-                this.txtAccessFile.Text = sFileName;
+                this.txtAccessFile.Text = OpenFile1.FileName;
                 txtCommandLine.Text = GetCommandLine(chkAccess2007.Checked);
             }
         }
@@ -108,29 +104,22 @@ namespace AccessToSDF
 
         private void btnSelectSDFFile_Click(object sender, EventArgs e)
         {
-            string sInitialDirectory;
-            string sFileName;
             SaveFileDialog OpenSave1 = new SaveFileDialog();
 
-            sInitialDirectory = Path.GetDirectoryName(hshCFGItems["SDF File"].ToString());
             OpenSave1.Filter = "SDF files (*.sdf)|*.sdf";
-            OpenSave1.InitialDirectory = sInitialDirectory;
+            OpenSave1.InitialDirectory = Path.GetDirectoryName(hshCFGItems["SDF File"].ToString());
             OpenSave1.FilterIndex = 2;
             OpenSave1.Title = "Select SDF File";
 
             if (OpenSave1.ShowDialog() == DialogResult.OK)
             {
-                sFileName = OpenSave1.FileName;
-                this.txtSDFFile.Text = sFileName;
+                this.txtSDFFile.Text = OpenSave1.FileName;
             }
         }
 
         private void frmMain_Load(object sender, EventArgs e)
         {
-            string sCurrentExe;
-            
-            sCurrentExe = Application.ExecutablePath;
-            sPath = Path.GetDirectoryName(sCurrentExe);
+            sPath = Path.GetDirectoryName(Application.ExecutablePath);
             if (File.Exists(sCFGFileName))
             {
                 frmBRANOVELMain.CFGFile_IO(sCFGFileName, hshCFGItems, "read");
