@@ -104,16 +104,16 @@ namespace AccessToSDF
 
         private void btnSelectSDFFile_Click(object sender, EventArgs e)
         {
-            SaveFileDialog OpenSave1 = new SaveFileDialog();
+            SaveFileDialog SaveFile1 = new SaveFileDialog();
 
-            OpenSave1.Filter = "SDF files (*.sdf)|*.sdf";
-            OpenSave1.InitialDirectory = Path.GetDirectoryName(hshCFGItems["SDF File"].ToString());
-            OpenSave1.FilterIndex = 2;
-            OpenSave1.Title = "Select SDF File";
+            SaveFile1.Filter = "SDF files (*.sdf)|*.sdf";
+            SaveFile1.InitialDirectory = Path.GetDirectoryName(hshCFGItems["SDF File"].ToString());
+            SaveFile1.FilterIndex = 2;
+            SaveFile1.Title = "Select SDF File";
 
-            if (OpenSave1.ShowDialog() == DialogResult.OK)
+            if (SaveFile1.ShowDialog() == DialogResult.OK)
             {
-                this.txtSDFFile.Text = OpenSave1.FileName;
+                this.txtSDFFile.Text = SaveFile1.FileName;
             }
         }
 
